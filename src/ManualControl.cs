@@ -88,8 +88,8 @@ namespace JalviRel.DeviceInterface.ManualControl
 
 			set
 			{
-				// An empty string clears the settings; GetDisplayString then cannot read
-				// DisplayUnits until settings are assigned again.
+				// An empty string clears the settings; GetDisplayString then shows Kelvin until
+				// settings are assigned again.
 				if (String.IsNullOrEmpty(value))
 				{
 					m_Settings = null;
@@ -134,6 +134,7 @@ namespace JalviRel.DeviceInterface.ManualControl
 			// Reconnecting replaces any earlier form rather than keeping two.
 			if (m_frmSetTemp != null)
 			{
+				m_frmSetTemp.VisibleChanged -= new EventHandler(m_frmSetTemp_VisibleChanged);
 				m_frmSetTemp.Dispose();
 				m_frmSetTemp = null;
 			}
@@ -244,7 +245,7 @@ namespace JalviRel.DeviceInterface.ManualControl
 			double value = kelvin;
 			string unit = UNIT_KELVIN;
 
-			switch (m_Settings.DisplayUnits)
+			switch (m_Settings == null ? ManualControlSettings.ETemperatureDisplayUnits.Kelvin : m_Settings.DisplayUnits)
 			{
 				case ManualControlSettings.ETemperatureDisplayUnits.Centigrade:
 					value = kelvin - 273.15;

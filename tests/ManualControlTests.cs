@@ -161,6 +161,9 @@ namespace ManualControlTests
 			m_Controller.SerialisedSettings = "";
 			Assert.Null(m_Controller.Settings);
 			Assert.Equal("", m_Controller.SerialisedSettings);
+			m_Controller.Connect();
+			Temperature.SetPoint = 400.0;
+			Assert.Equal("400 K", Prompt().Display);
 		}
 	}
 }
