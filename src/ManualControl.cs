@@ -83,7 +83,7 @@ namespace JalviRel.DeviceInterface.ManualControl
 				if (m_Settings == null) return "";
 
 				// Returns an empty string when the settings were cleared through the setter below.
-				return (string)global::JalviRel.DeviceInterface.Settings.Serialize(m_Settings);
+				return JalviRel.DeviceInterface.Settings.Serialize(m_Settings);
 			}
 
 			set
@@ -96,11 +96,11 @@ namespace JalviRel.DeviceInterface.ManualControl
 					return;
 				}
 
-				m_Settings = (ManualControlSettings)global::JalviRel.DeviceInterface.Settings.Deserialize(typeof(ManualControlSettings), value);
+				m_Settings = (ManualControlSettings)JalviRel.DeviceInterface.Settings.Deserialize(typeof(ManualControlSettings), value);
 			}
 		}
 
-		public global::JalviRel.DeviceInterface.ParameterCollection Parameters
+		public ParameterCollection Parameters
 		{
 			get
 			{
