@@ -214,10 +214,7 @@ namespace JalviRel.DeviceInterface.ManualControl
 			if (thisParam != null)
 			{
 				// set the message
-				double valueKlevin = thisParam.SetPoint;
-				string displayString = GetDisplayString(valueKlevin);
-
-				m_frmSetTemp.Display = displayString;
+				m_frmSetTemp.Display = GetDisplayString(thisParam.SetPoint);
 
 				m_frmSetTemp.Visible = true;
 			}
@@ -225,9 +222,7 @@ namespace JalviRel.DeviceInterface.ManualControl
 
 		private static Form GetMainForm()
 		{
-			Form formMain = null;
-
-			formMain = Application.OpenForms["MainForm"];
+			Form formMain = Application.OpenForms["MainForm"];
 			if (formMain == null)
 			{
 				if (Application.OpenForms.Count > 0)
@@ -257,8 +252,7 @@ namespace JalviRel.DeviceInterface.ManualControl
 					break;
 			}
 
-			string strResult = String.Format("{0:g5} {1}", value, unit);
-			return strResult;
+			return String.Format("{0:g5} {1}", value, unit);
 		}
 
 		private void m_frmSetTemp_VisibleChanged(object sender, EventArgs e)
