@@ -40,7 +40,7 @@ namespace JalviRel.DeviceInterface.ManualControl
             TemperatureValues.Add("Control", 305.0);
 			// Kelvin is the internal unit with a range of 200 to 700; set points are always
 			// converted from Kelvin for display only.
-			Parameter newParam = new Parameter( "Temperature", "K", 200, 700, TemperatureValues );
+			Parameter newParam = new Parameter( "Temperature", UNIT_KELVIN, 200, 700, TemperatureValues );
             newParam.SetPoint = 300.0;
 
 			// add parameters to the shared collection
@@ -162,17 +162,17 @@ namespace JalviRel.DeviceInterface.ManualControl
 		{
 			// The prompt form is preferred for marshalling because it is the object being
 			// disposed.
-			Form formMain = m_frmSetTemp;
-			if (formMain == null) formMain = GetMainForm();
+			Form formInvoke = m_frmSetTemp;
+			if (formInvoke == null) formInvoke = GetMainForm();
 
-			if (formMain.InvokeRequired == false)
+			if (formInvoke.InvokeRequired == false)
 			{
 				UI_Disconnect();
 				return;
 			}
 
 			FunctionPointer fp = new FunctionPointer(UI_Disconnect);
-			formMain.Invoke(fp);
+			formInvoke.Invoke(fp);
 		}
 
 		public void UI_Disconnect()
